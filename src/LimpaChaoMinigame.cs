@@ -45,11 +45,10 @@ public class LimpaChaoMinigame : IMiniGame {
     void TriggerSujo(Collider2D c) {
         if (c.tag == "sujo") {
             Destroy(c.gameObject);
-        }
-        // Decrements on any trigger entered, whether or not it is tagged sujo.
-        sujos--;
-        if (sujos <= 0) {
-            Win();
+            sujos--;
+            if (sujos <= 0) {
+                Win();
+            }
         }
     }
 

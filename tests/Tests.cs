@@ -100,6 +100,11 @@ public class Tests
         Scene.Wait(1.6f);
         Assert.Equal(3, floor.sujos);
         Assert.Equal(3, GameObject.FindGameObjectsWithTag("sujo").Length);
+        // A trigger that is not dirt leaves the count as it was.
+        var bucket = new GameObject("Balde");
+        bucket.AddComponent<Collider2D>().isTrigger = true;
+        Scene.Wait(0);
+        Assert.Equal(3, floor.sujos);
         Win();
         Assert.Equal(Gamestate.won, floor.state);
         Assert.Empty(GameObject.FindGameObjectsWithTag("sujo"));
