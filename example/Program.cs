@@ -10,6 +10,7 @@ using UnityEngine.UI;
 public static class Scene {
     // The minigames that level buttons 1 to 5 open.
     public static readonly string[] levels = { "LavaPratos1", "LimpaChao1", "LavaPratos2", "LimpaChao2", "LavaPratos3" };
+    static FlickerColor flicker;
 
     static GameObject Node(string name, GameObject parent, float x = 0, float y = 0, bool active = true) {
         var g = new GameObject(name);
@@ -35,7 +36,7 @@ public static class Scene {
         menu.fade = Node("Fade", root, 0, 0, false).AddComponent<Image>();
         var title = Node("Title", root);
         title.AddComponent<Image>();
-        var flicker = title.AddComponent<FlickerColor>();
+        flicker = title.AddComponent<FlickerColor>();
         flicker.one = Color.red;
         flicker.two = Color.white;
         for (int n = 1; n <= 3; n++) {
@@ -95,7 +96,8 @@ public static class Scene {
             + " menu=" + Shown(menu, "shown") + " buttons=" + buttons.Count() + (buttons.Any(b => !b.interactable) ? " locked" : "")
             + " demon=" + (demon == null ? "none" : Array.IndexOf(menu.demons, demon) + C(demon.color)
                 + " scale=" + F(demon.transform.localScale.x) + " rot=" + F(demon.transform.rotation.eulerAngles.z))
-            + " pentagram=" + Shown(menu.pentagram, "shown scale=" + F(menu.pentagram.localScale.x)) + " fade=" + Shown(menu.fade, C(menu.fade.color));
+            + " pentagram=" + Shown(menu.pentagram, "shown scale=" + F(menu.pentagram.localScale.x) + " rot=" + F(menu.pentagram.rotation.eulerAngles.z))
+            + " fade=" + Shown(menu.fade, C(menu.fade.color)) + " title=" + Shown(flicker, C(flicker.im.color));
         IMiniGame game = gm.currentMinigame;
         if (game == null)
             return s;
