@@ -43,13 +43,17 @@ public class GameManager : MonoBehaviour {
     }
 
     public void LoadMinigame(string minigame) {
-        if (_loadMinigameAsLevels)
+        StartCoroutine(LoadMinigameRoutine(minigame));
+    }
+    IEnumerator LoadMinigameRoutine(string minigame) {
+        // A scene loads in the next frame, so its minigame is looked up after it.
+        if (_loadMinigameAsLevels) {
             SceneManager.LoadScene(minigame);
+            yield return null;
+        }
         else
             Instantiate(Resources.Load(minigame));
 
-        // Assumes the loaded minigame is already findable; with scene loading the new scene may
-        // not be active yet in this frame.
         currentMinigame = FindObjectOfType<IMiniGame>();
         currentMinigame.OnWin += MinigameWon;
         currentMinigame.OnLose += MinigameLost;
@@ -103,8 +107,10 @@ public class GameManager : MonoBehaviour {
                 case 3: level = "LimpaChao3"; break;
             }
 
-            if (_loadMinigameAsLevels)
+            if (_loadMinigameAsLevels) {
                 SceneManager.LoadScene(level);
+                yield return null;
+            }
             else
                 Instantiate(Resources.Load(level));
 

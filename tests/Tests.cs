@@ -81,9 +81,15 @@ public class Tests
     public void AMinigameLoadsAsAScene()
     {
         gm._loadMinigameAsLevels = true;
+        gm.currentLevel = 5;
         gm.LoadMinigame("LimpaChao1");
         Win();
-        Assert.Equal(2, gm.currentLevel);
+        Assert.Equal(6, gm.currentLevel);
+        // The demon rounds load theirs too, each in the frame after it is asked for.
+        Scene.Wait(11);
+        Win();
+        Scene.Wait(1.1f);
+        Assert.Equal(4, gm.devilLives);
     }
 
     [Fact]

@@ -11,7 +11,8 @@ namespace UnityEngine.UI {
 
 namespace UnityEngine.SceneManagement {
     public static class SceneManager {
-        // Makes a fresh copy of what the host registered under that name with Resources.Register.
-        public static void LoadScene(string sceneName) => Object.Instantiate(Resources.Load(sceneName));
+        // As in Unity, the scene loads in the next frame: a fresh copy of what the host registered
+        // under that name with Resources.Register.
+        public static void LoadScene(string sceneName) => Engine.loads.Add(Resources.Load(sceneName));
     }
 }

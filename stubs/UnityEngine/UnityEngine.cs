@@ -153,10 +153,15 @@ public class Collision2D {
 }
 
 public static class Engine {
-    // Runs one frame of the given length: Start, FixedUpdate, a physics step, Update, then the coroutines.
+    internal static List<Object> loads = new List<Object>();
+
+    // Runs one frame of the given length: the scenes loaded in the last one, Start, FixedUpdate, a
+    // physics step, Update, then the coroutines.
     public static void Frame(float seconds) {
         Time.deltaTime = Time.fixedDeltaTime = seconds;
         Time.time += seconds;
+        loads.ForEach(s => Object.Instantiate(s));
+        loads.Clear();
         var coroutines = Coroutine.all.ToArray();
         foreach (var b in Live<MonoBehaviour>().Where(b => !b.started)) {
             b.started = true;
@@ -177,6 +182,7 @@ public static class Engine {
     public static void Clear() {
         GameObject.all.ToList().ForEach(Object.Destroy);
         Coroutine.all.Clear();
+        loads.Clear();
         Input.axes.Clear();
         Time.time = 0;
     }
