@@ -155,7 +155,7 @@ public class Collision2D {
 public static class Engine {
     internal static List<Object> loads = new List<Object>();
 
-    // Runs one frame of the given length: the scenes loaded in the last one, Start, FixedUpdate, a
+    // Runs one frame of the given length: the scenes asked for since the last one, Start, FixedUpdate, a
     // physics step, Update, then the coroutines.
     public static void Frame(float seconds) {
         Time.deltaTime = Time.fixedDeltaTime = seconds;
