@@ -48,7 +48,7 @@ public class LavaPratosMinigame : IMiniGame {
         if (changed) {
             // Example: sujo 3 of maxSujo 5 with 10 dirt images gives perc 0.6 and shows the first
             // 6.
-            float perc = (float)sujo/(float)maxSujo;
+            float perc = (float)sujo/maxSujo;
 
             int amountDirty = (int)(perc * sujeiras.Length);
 
